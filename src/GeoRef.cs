@@ -81,9 +81,13 @@ namespace Amphion
 
             // Current geometry dimensions
             var bbox = rhObj.Geometry.GetBoundingBox(false);
-            // A picture with zero width or height here makes the pixel scale below divide by zero.
             double geoWidth = bbox.Max.X - bbox.Min.X;
             double geoHeight = bbox.Max.Y - bbox.Min.Y;
+            if (geoWidth == 0 || geoHeight == 0)
+            {
+                RhinoApp.WriteLine("Picture has no width or height in plan.");
+                return Result.Failure;
+            }
 
             // 1. Move to origin
             var translateToOrigin = Transform.Translation(-bbox.Min.X, -bbox.Min.Y, 0);
@@ -94,8 +98,8 @@ namespace Amphion
                 pixelHeight / geoHeight, 
                 1);
 
-            // 3. Center at pixel center
-            var centerPixels = Transform.Translation(0.5, 0.5, 0);
+            // 3. Shift half a pixel so pixel centres fall on whole numbers (y before the flip below)
+            var centerPixels = Transform.Translation(-0.5, 0.5, 0);
 
             // 4. Flip Y (World file origin is top-left, Rhino is bottom-left)
             var flipY = Transform.Identity;
