@@ -1,6 +1,6 @@
 using System.Drawing.Imaging;
-using System.Linq;
 using System.IO;
+using System.Linq;
 using Amphion;
 using Rhino;
 using Rhino.Geometry;
