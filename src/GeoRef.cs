@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using Rhino;
 using Rhino.Commands;
 using Rhino.Geometry;
@@ -61,12 +62,12 @@ namespace Amphion
 
             // World file lines run a, d, b, e, c, f, not alphabetically; c and f give the map
             // position of the top-left pixel's centre.
-            double a = double.Parse(lines[0]);
-            double d = double.Parse(lines[1]);
-            double b = double.Parse(lines[2]);
-            double e = double.Parse(lines[3]);
-            double c = double.Parse(lines[4]);
-            double f = double.Parse(lines[5]);
+            double a = double.Parse(lines[0], CultureInfo.InvariantCulture);
+            double d = double.Parse(lines[1], CultureInfo.InvariantCulture);
+            double b = double.Parse(lines[2], CultureInfo.InvariantCulture);
+            double e = double.Parse(lines[3], CultureInfo.InvariantCulture);
+            double c = double.Parse(lines[4], CultureInfo.InvariantCulture);
+            double f = double.Parse(lines[5], CultureInfo.InvariantCulture);
 
             // Get image dimensions
             int pixelWidth;

@@ -1,4 +1,5 @@
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Amphion;
@@ -8,7 +9,7 @@ using Xunit;
 
 public class GeoRefTests
 {
-    private static readonly string[] WorldFile = { "10", "5", "0", "-10", "105", "195" };
+    private static readonly string[] WorldFile = { "10", "5", "0", "-10", "105.5", "195" };
 
     static GeoRefTests()
     {
@@ -43,7 +44,8 @@ public class GeoRefTests
     [Fact]
     public void PlacesPictureWhereWorldFileSays()
     {
-        Assert.Equal("100,177.5,0 - 120,207.5,0", GeoRef(true, WorldFile, Plane.WorldXY).ToString());
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        Assert.Equal("100.5,177.5,0 - 120.5,207.5,0", GeoRef(true, WorldFile, Plane.WorldXY).ToString());
     }
 
     [Fact]

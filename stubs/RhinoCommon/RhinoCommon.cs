@@ -50,7 +50,6 @@ namespace Rhino
 
     public class ViewTable
     {
-        // There are no viewports here, so there is nothing to draw.
         public void Redraw()
         {
         }
@@ -107,7 +106,6 @@ namespace Rhino.DocObjects
 
         public GeometryBase Geometry { get; internal set; }
 
-        // A picture has one material, whichever side is asked for.
         public Material GetMaterial(bool frontMaterial) => Material;
     }
 
